@@ -63,6 +63,8 @@ public class RoundManager : MonoBehaviour
     {
         gameMode = GameMode.NULL;
         Cursor.visible = true;
+        score = 0;
+        chickensAlive = 0;
         spawnTimer = new Timer();
         roundTimer = new Timer();
     }
