@@ -1,4 +1,4 @@
-// Does Unity's part: builds in code the scene that the editor would hold, and plays it one command at a time.
+// Does Unity's part: builds the editor's scene in code and plays it one command at a time.
 using System;
 using System.Linq;
 using System.Reflection;

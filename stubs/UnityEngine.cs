@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, its UI and TextMeshPro: the members that the game, its example and its tests call, and the frame loop that plays a scene.
+// Stand-in for the Unity engine, its UI and TextMeshPro: the members that are called, and a frame loop.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -315,6 +315,8 @@ namespace UnityEngine
     public static class Mathf
     {
         public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
+
+        public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
     }
 
     public static class Random

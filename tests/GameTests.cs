@@ -107,7 +107,7 @@ public class GameTests
     public void MouseTurnsTheAimScaledByTheSensitivity()
     {
         Assert.Contains("aim: (-10, 200, 0)", Play("SetOptionsValues\nmouse 10 5"));
-        Assert.Contains("aim: (-30, 240, 0)", Play("aimSensetivitySlider 2\nSetOptionsValues\nmouse 10 5"));
+        Assert.Contains("aim: (-90, 240, 0)", Play("aimSensetivitySlider 2\nSetOptionsValues\nmouse 10 25"));
     }
 
     [Fact]
