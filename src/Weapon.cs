@@ -53,7 +53,7 @@ public class Weapon : MonoBehaviour
 
         currentIndex = index;
 
-        GameObject weapon = Instantiate(loadout[index].prefab, weaponParent.position, weaponParent.rotation, weaponParent) as GameObject;
+        GameObject weapon = Instantiate(loadout[index].prefab, weaponParent.position, weaponParent.rotation, weaponParent);
         weapon.transform.localPosition = Vector3.zero;
         weapon.transform.localEulerAngles = Vector3.zero;
 
@@ -83,7 +83,7 @@ public class Weapon : MonoBehaviour
 
         Vector3 bloom = spawn.position + spawn.forward * 1000f;
 
-        RaycastHit hit = new RaycastHit();
+        RaycastHit hit;
         if (Physics.Raycast(spawn.position, bloom - spawn.position, out hit, 1000f, canBeShot)) 
         {
             if (hit.collider.CompareTag("Chicken")) 
