@@ -64,7 +64,7 @@ public class Weapon : MonoBehaviour
     {
         Transform anchor = currentEquipment.transform.Find("Anchor");
         Transform ADS = currentEquipment.transform.Find("States/ADS");
-        Transform hideout = currentEquipment.transform.Find("States/Hip");
+        Transform hip = currentEquipment.transform.Find("States/Hip");
 
         if (isAiming)
         { 
@@ -72,7 +72,7 @@ public class Weapon : MonoBehaviour
         }
         else
         {
-            anchor.position = Vector3.Lerp(anchor.position, hideout.position, Time.deltaTime * loadout[currentIndex].aimSpeed);
+            anchor.position = Vector3.Lerp(anchor.position, hip.position, Time.deltaTime * loadout[currentIndex].aimSpeed);
             freeAiming = false;
         }
     }
@@ -81,10 +81,10 @@ public class Weapon : MonoBehaviour
     {
         Transform spawn = transform.Find("Cameras/Normal Camera");
 
-        Vector3 bloom = spawn.position + spawn.forward * 1000f;
+        Vector3 target = spawn.position + spawn.forward * 1000f;
 
         RaycastHit hit;
-        if (Physics.Raycast(spawn.position, bloom - spawn.position, out hit, 1000f, canBeShot)) 
+        if (Physics.Raycast(spawn.position, target - spawn.position, out hit, 1000f, canBeShot)) 
         {
             if (hit.collider.CompareTag("Chicken")) 
             {
